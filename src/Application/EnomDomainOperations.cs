@@ -178,11 +178,11 @@ internal sealed class EnomDomainOperations
             var balance = await _domains.GetBalanceAsync(account, ct);
             if (balance.Succeeded(out var reading, out var kind))
                 return PanelConnectionTestResult.Connected(null, reading.DomainCount);
-            // Missing settings and rejected credentials count as configuration problems; every
+            // Refused credentials and denied access count as an authentication failure; every
             // other failure kind is reported as unreachable.
-            var configuration = kind is EnomFailureKind.NotConfigured or EnomFailureKind.AuthenticationRejected;
+            var rejected = kind is EnomFailureKind.NotAuthenticated or EnomFailureKind.AccessDenied;
             return PanelConnectionTestResult.Failed(
-                configuration ? PanelConnectionOutcome.Configuration : PanelConnectionOutcome.Unreachable);
+                rejected ? PanelConnectionOutcome.AuthenticationFailed : PanelConnectionOutcome.Unreachable);
         }
         catch (EnomApiException)
         {
@@ -232,7 +232,7 @@ internal sealed class EnomDomainOperations
             return;
         var applied = await _privacy.EnsureAsync(target, true, ct);
         if (!applied.Succeeded(out _, out var kind))
-            throw new EnomApiException(EnomApiFault.Refused, EnomCommand.Purchase, failure: kind);
+            throw new EnomApiException(EnomApiFault.FollowUpRefused, EnomCommand.Purchase, failure: kind);
     }
 }
 

@@ -29,16 +29,17 @@ internal static class EnomFailures
             return EnomFailureKind.DomainNotHeld;
         }
 
-        // Identity and reseller parameters must be matched before the Authentication origin test,
-        // which would otherwise label them NotAuthenticated rather than AccessDenied.
-        if (number.Parameter is EnomResponseParameter.User or EnomResponseParameter.Password
-            or EnomResponseParameter.ResellerId or EnomResponseParameter.ResellerPassword or EnomResponseParameter.ResellerUser)
+        // Access parameters must be matched before the Authentication origin test, which would
+        // otherwise label them NotAuthenticated rather than AccessDenied.
+        if (number.Parameter is EnomResponseParameter.AccessStoredProcedure or EnomResponseParameter.AccessControlLock
+            or EnomResponseParameter.AccessEscrowHold or EnomResponseParameter.AccessInvalidPartyId
+            or EnomResponseParameter.AccessInvalidAccessType)
         {
             return EnomFailureKind.AccessDenied;
         }
 
-        // An authentication refusal that reached here was not an identity or reseller fault (those
-        // are matched above), so it is a bad or missing credential — the system origin unambiguously
+        // An authentication refusal that reached here was not an access fault (those are matched
+        // above), so it is a bad or missing credential — the system origin unambiguously
         // says so.
         if (number.Origin == EnomResponseSystem.Authentication)
         {
@@ -69,20 +70,18 @@ internal static class EnomFailures
     };
 
     /// <summary>
-    /// Whether a parsed failure is worth retrying — a resource gauge emptied, or the registry is
+    /// Whether a parsed failure is worth retrying — the registry cannot reach its own systems, or is
     /// refusing for now. A refused or corrupt request, and a missing or mistyped credential, are
     /// permanent: repeating them changes nothing.
     /// </summary>
     public static bool IsTransient(EnomResponseNumber number)
     {
-        // Any error from the Quotas or System origin counts as transient, whatever its code; other
-        // origins are transient only for the listed errors.
-        return number.Origin is EnomResponseSystem.Quotas or EnomResponseSystem.System
-            || number.Error is EnomResponseError.ResourceRecordQuotaExceeded
-                or EnomResponseError.RateLimited
-                or EnomResponseError.Maintenance
-                or EnomResponseError.DatabaseOpenFailed
-                or EnomResponseError.QueryExecutionFailed;
+        // Any error from the System origin counts as transient, whatever its code; other origins
+        // are transient only for the listed errors.
+        return number.Origin is EnomResponseSystem.System
+            || number.Error is EnomResponseError.Maintenance
+                or EnomResponseError.ConnectionFailed
+                or EnomResponseError.FailedToRetrieve;
     }
 
     /// <summary>Whether a numeric RRP code is worth retrying.</summary>
@@ -102,9 +101,9 @@ internal static class EnomFailures
         // A `Tld` parameter is the only honest signal that a TLD was refused; an error code alone
         // (e.g. `Invalid`) is too generic to name the cause.
         if (number.Parameter == EnomResponseParameter.Tld
-            && number.Error is EnomResponseError.NotSupported or EnomResponseError.NotAllowed or EnomResponseError.Invalid)
+            && number.Error is EnomResponseError.NotAvailable or EnomResponseError.Invalid)
         {
-            // Only these three errors count; any other error on Tld ends in the policy check as
+            // Only these two errors count; any other error on Tld ends in the policy check as
             // PolicyViolation or null.
             return EnomFailureKind.TldNotSupported;
         }
@@ -112,8 +111,8 @@ internal static class EnomFailures
         // Availability and registration parameters share the registry's "is it free?" vocabulary: a
         // *duplicate* means the name is owned, `NotFound` means the account does not hold it, and
         // anything else names a malformed or refused name.
-        if (number.Parameter is EnomResponseParameter.Sld or EnomResponseParameter.Domain
-            or EnomResponseParameter.DomainNameId or EnomResponseParameter.DomainName)
+        if (number.Parameter is EnomResponseParameter.Sld or EnomResponseParameter.DomainNameId
+            or EnomResponseParameter.DomainName)
         {
             // Domain parameters stop here: an error other than Duplicate or NotFound can only
             // become PolicyViolation or null, never a contact or name-server kind.
@@ -127,16 +126,16 @@ internal static class EnomFailures
 
         // A name server the registry will not accept before a single contact is touched is named
         // apart from a contact failure, so an operator sees which half of the request broke.
-        if (number.Parameter is EnomResponseParameter.Host or EnomResponseParameter.HostIp or EnomResponseParameter.NameServers
-            && (IsMalformedValue(number.Error)
-                || number.Error is EnomResponseError.NotSupported or EnomResponseError.NotAllowed))
+        if (number.Parameter is EnomResponseParameter.NameServerName or EnomResponseParameter.NameServerAddress
+                or EnomResponseParameter.NameServers
+            && (IsMalformedValue(number.Error) || number.Error is EnomResponseError.NotAvailable))
         {
-            // Unlike the contact rule below, NotSupported and NotAllowed also count here, not only
-            // a malformed value.
+            // Unlike the contact rule below, NotAvailable also counts here, not only a malformed
+            // value.
             return EnomFailureKind.NameserverRejected;
         }
 
-        // An unusable contact field — a missing, empty, or malformed value the registry will not
+        // An unusable contact field — a missing, invalid, out-of-range or mistyped value the registry will not
         // accept — is named apart from a policy breach or a transient outage. Only a *value* matters:
         // an authorisation failure on the same parameter is the account's problem, not the input's,
         // so the value check is what keeps the two apart.
@@ -151,8 +150,9 @@ internal static class EnomFailures
         // A DNS record the registry will not accept — a missing target, a nested resource record, or
         // a declined value — is named apart from a contact or name-server failure, so an operator
         // sees which part of the request broke rather than a generic refusal.
-        if (number.Parameter is EnomResponseParameter.HostRecords or EnomResponseParameter.HostName1
-            or EnomResponseParameter.ScramSetDnsHosts or EnomResponseParameter.ScramSethosts or EnomResponseParameter.ScramSdnsHosts
+        if (number.Parameter is EnomResponseParameter.HostRecords or EnomResponseParameter.HostName
+                or EnomResponseParameter.HostAddress or EnomResponseParameter.RecordType
+                or EnomResponseParameter.MxPreference
             && IsMalformedValue(number.Error))
         {
             return EnomFailureKind.DnsRecordRejected;
@@ -182,12 +182,12 @@ internal static class EnomFailures
 
     /// <summary>
     /// Whether a registry error names a field the registry received but could not accept — a value
-    /// that is missing, empty, or malformed. This is deliberately disjoint from an authorisation
+    /// that is missing, invalid, out of range or of the wrong type. This is deliberately disjoint from an authorisation
     /// error (`Unauthorized`, …), which names the sender rather than the input: an account that may
     /// not set a contact field says so through an authorisation error, and must not be told the
     /// value was wrong.
     /// </summary>
     private static bool IsMalformedValue(EnomResponseError error) =>
-        error is EnomResponseError.Missing or EnomResponseError.NotValid or EnomResponseError.Empty
-            or EnomResponseError.Invalid;
+        error is EnomResponseError.Missing or EnomResponseError.Invalid or EnomResponseError.OutOfRange
+            or EnomResponseError.TypeMismatch;
 }

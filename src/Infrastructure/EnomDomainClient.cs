@@ -41,13 +41,13 @@ internal sealed class EnomDomainClient : IEnomDomainApi
                          || domain.Flag("IsEAP") == true;
 
         // RRP code 210 is the only code that yields a free name, and with any premium flag it
-        // becomes RegisteredPremium instead of Available. 211 is taken, and every other code
+        // becomes NotOffered instead of Available. 211 is taken, and every other code
         // throws rather than guessing a status.
         EnomNameStatus status = domain.RequiredNumber("RRPCode") switch
         {
-            210 => isPremium ? EnomNameStatus.RegisteredPremium : EnomNameStatus.Available,
+            210 => isPremium ? EnomNameStatus.NotOffered : EnomNameStatus.Available,
             211 => EnomNameStatus.Registered,
-            _ => throw new EnomApiException(EnomApiFault.MalformedResponse, EnomCommand.Check)
+            _ => throw new EnomApiException(EnomApiFault.Malformed, EnomCommand.Check)
         };
 
         EnomReader? properties = domain.Section("Properties");
@@ -77,7 +77,7 @@ internal sealed class EnomDomainClient : IEnomDomainApi
         // expiration date is returned only for registered names.
         if (!string.Equals(status.RequiredText("registrationstatus"), "Registered", StringComparison.OrdinalIgnoreCase))
         {
-            throw new EnomApiException(EnomApiFault.MalformedResponse, EnomCommand.GetDomainInfo);
+            throw new EnomApiException(EnomApiFault.Malformed, EnomCommand.GetDomainInfo);
         }
 
         return EnomAnswer<EnomDomainInfo>.Ok(new EnomDomainInfo(status.RequiredDate("expiration")));
@@ -100,7 +100,7 @@ internal sealed class EnomDomainClient : IEnomDomainApi
         // defaulting.
         if (!EnomWireNames.TryRegistrationStatus(envelope.Body.Text("registrationstatus"), out EnomRegistrationStatus status))
         {
-            throw new EnomApiException(EnomApiFault.MalformedResponse, command);
+            throw new EnomApiException(EnomApiFault.Malformed, command);
         }
 
         return EnomAnswer<EnomRegistrationState>.Ok(new EnomRegistrationState(status));
@@ -146,7 +146,7 @@ internal sealed class EnomDomainClient : IEnomDomainApi
         // treated as malformed.
         if (envelope.RrpCode != 200 || !EnomWireNames.TryOrderStatus(envelope.Body.Text("OrderStatus"), out EnomOrderStatus status))
         {
-            throw new EnomApiException(EnomApiFault.MalformedResponse, EnomCommand.Purchase);
+            throw new EnomApiException(EnomApiFault.Malformed, EnomCommand.Purchase);
         }
 
         // The expiration date is null when the body carries no DomainInfo section.
@@ -170,7 +170,7 @@ internal sealed class EnomDomainClient : IEnomDomainApi
         // Any code other than 200 throws, even when the envelope reports no failure.
         if (envelope.RrpCode != 200)
         {
-            throw new EnomApiException(EnomApiFault.MalformedResponse, EnomCommand.Extend);
+            throw new EnomApiException(EnomApiFault.Malformed, EnomCommand.Extend);
         }
 
         return EnomAnswer<EnomExtension>.Ok(new EnomExtension(envelope.Body.Section("DomainInfo")?.Date("RegistryExpDate")));
@@ -274,10 +274,10 @@ internal sealed class EnomDomainClient : IEnomDomainApi
         }
 
         // The balance is read as the integer DomainCount. When that field is absent the call
-        // throws MissingField rather than reporting zero.
+        // throws Malformed rather than reporting zero.
         int? remaining = envelope.Body.Integer("DomainCount");
         return remaining is null
-            ? throw new EnomApiException(EnomApiFault.MissingField, EnomCommand.GetBalance)
+            ? throw new EnomApiException(EnomApiFault.Malformed, EnomCommand.GetBalance)
             : EnomAnswer<EnomBalance>.Ok(new EnomBalance(remaining.Value));
     }
 }

@@ -9,4 +9,4 @@ internal sealed record EnomEnvelope(
     int ErrorCount,
     IReadOnlyList<int> ResponseNumbers,
     int? RrpCode,
-    EnomFailureKind? Failure);
+    EnomFailureKind? Failure = null);

@@ -30,7 +30,7 @@ internal sealed class EnomHostClient : IEnomHostApi
             // so a list read here that silently lost a record would delete it when written back.
             if (!EnomWireNames.TryHostType(section.RequiredText("type"), out var type))
             {
-                throw new EnomApiException(EnomApiFault.UnexpectedPayload, EnomCommand.GetHosts);
+                throw new EnomApiException(EnomApiFault.UnknownValue, EnomCommand.GetHosts);
             }
 
             // mxpref is read only for MX records; every other type gets a null preference even if

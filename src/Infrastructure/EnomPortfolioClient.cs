@@ -58,6 +58,6 @@ internal sealed class EnomPortfolioClient : IEnomPortfolioApi
 
         // For example, start 1 with NextRecords 101 gives a next start of 101, while NextRecords 1
         // at start 1 throws.
-        return next.Value > start ? next : throw new EnomApiException(EnomApiFault.MalformedResponse, EnomCommand.GetDomains);
+        return next.Value > start ? next : throw new EnomApiException(EnomApiFault.Malformed, EnomCommand.GetDomains);
     }
 }

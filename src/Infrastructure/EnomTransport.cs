@@ -140,14 +140,14 @@ internal sealed class EnomTransport
             }
         }
 
-        // If any number or the code is transient, the refusal is Unclassified; otherwise it is
-        // Refused.
+        // If any number or the code is transient, the refusal is Transient; otherwise it is
+        // Unclassified.
         var transient = envelope.ResponseNumbers.Any(value =>
                 EnomFailures.IsTransient(new EnomResponseNumber(value)))
             || (envelope.RrpCode is { } numeric && EnomFailures.IsTransient(numeric));
         _logger.LogWarning("Enom {Command} was refused in a way the plugin does not recognise, response numbers {ResponseNumbers}, registry code {RrpCode}.",
             command, string.Join(", ", envelope.ResponseNumbers), envelope.RrpCode);
-        throw new EnomApiException(transient ? EnomApiFault.Unclassified : EnomApiFault.Refused, command,
+        throw new EnomApiException(transient ? EnomApiFault.Transient : EnomApiFault.Unclassified, command,
             ResponseNumbers: envelope.ResponseNumbers);
     }
 }

@@ -108,11 +108,11 @@ internal static class EnomWireNames
         return RegistrationStatuses.TryGetValue(value, out status);
     }
 
-    /// <summary>What a timed TLD order currently says; an unrecognised wording leaves
-    /// <see cref="EnomOrderStatus.Unknown"/> and returns false.</summary>
+    /// <summary>What a timed TLD order currently says; an unrecognised wording leaves the default,
+    /// which names no status, and returns false.</summary>
     public static bool TryOrderStatus(string? text, out EnomOrderStatus status)
     {
-        status = EnomOrderStatus.Unknown;
+        status = default;
         // The match ignores case and blanks, e.g. " SUCCESS " gives Completed.
         if (string.Equals(text?.Trim(), OrderCompleted, StringComparison.OrdinalIgnoreCase))
         {
