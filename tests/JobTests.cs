@@ -8,7 +8,16 @@ namespace Renrelia.Hostpanel.Plugins.Enom.Tests;
 /// <summary>One test a job of EnomRegistrar, as the panel calls it, against the Enom stand-in.</summary>
 public sealed class JobTests
 {
+    private static readonly RegistrarDomain Zone = new("zone-work.com", "zone-work.com");
+    private static readonly RegistrarDnsRecord Www = Panel.Record("www", "192.0.2.10");
+    private static readonly RegistrarDomain Mail = new("mail-forward.com", "mail-forward.com");
     private readonly Panel _panel = new();
+
+    private static RegistrarEmailForwardingRuleContext Rule(string source, string destination) =>
+        new() { Connection = Panel.Connection, Domain = Mail, Rule = new(source, destination) };
+
+    private async Task<PluginOutcome> ForwardAsync(string source, string destination) =>
+        (await _panel.Registrar.AddEmailForwardingRuleAsync(Rule(source, destination), default)).Outcome;
 
     [Fact]
     public async Task CheckAvailability_tells_a_free_name_from_a_taken_one()
@@ -189,27 +198,58 @@ public sealed class JobTests
     }
 
     [Fact]
-    public async Task Dns_records_are_added_changed_and_removed()
+    public async Task GetDnsRecords_lists_the_zone_of_a_name_on_Enom_dns()
     {
         await _panel.RegisterAsync("zone-work.com");
-        var domain = new RegistrarDomain("zone-work.com", "zone-work.com");
-        var www = Panel.Record("www", "192.0.2.10");
+
+        var listed = await _panel.Registrar.GetDnsRecordsAsync(Panel.Domain("zone-work.com"), default);
+
+        Assert.Equal(PluginOutcome.Done, listed.Outcome);
+        Assert.Empty(listed.Value!);
+    }
+
+    [Fact]
+    public async Task AddDnsRecord_adds_it_once()
+    {
+        await _panel.RegisterAsync("zone-work.com");
+        RegistrarDnsRecordContext context = new() { Connection = Panel.Connection, Domain = Zone, Record = Www };
+
+        var added = await _panel.Registrar.AddDnsRecordAsync(context, default);
+        var again = await _panel.Registrar.AddDnsRecordAsync(context, default);
+        var listed = await _panel.Registrar.GetDnsRecordsAsync(Panel.Domain("zone-work.com"), default);
+
+        Assert.Equal((PluginOutcome.Done, PluginOutcome.AlreadyDone), (added.Outcome, again.Outcome));
+        Assert.Equal([Www], listed.Value!);
+    }
+
+    [Fact]
+    public async Task UpdateDnsRecord_replaces_the_record()
+    {
+        await _panel.RegisterAsync("zone-work.com");
+        await _panel.Registrar.AddDnsRecordAsync(new() { Connection = Panel.Connection, Domain = Zone, Record = Www }, default);
         var moved = Panel.Record("www", "192.0.2.20");
 
-        var added = await _panel.Registrar.AddDnsRecordAsync(new() { Connection = Panel.Connection, Domain = domain, Record = www }, default);
-        var listed = await _panel.Registrar.GetDnsRecordsAsync(Panel.Domain("zone-work.com"), default);
         var updated = await _panel.Registrar.UpdateDnsRecordAsync(
-            new() { Connection = Panel.Connection, Domain = domain, Current = www, Updated = moved }, default);
-        var relisted = await _panel.Registrar.GetDnsRecordsAsync(Panel.Domain("zone-work.com"), default);
-        var deleted = await _panel.Registrar.DeleteDnsRecordAsync(new() { Connection = Panel.Connection, Domain = domain, Record = moved }, default);
-        var emptied = await _panel.Registrar.GetDnsRecordsAsync(Panel.Domain("zone-work.com"), default);
+            new() { Connection = Panel.Connection, Domain = Zone, Current = Www, Updated = moved }, default);
+        var listed = await _panel.Registrar.GetDnsRecordsAsync(Panel.Domain("zone-work.com"), default);
 
-        Assert.Equal(PluginOutcome.Done, added.Outcome);
-        Assert.Equal([www], listed.Value!);
         Assert.Equal(PluginOutcome.Done, updated.Outcome);
-        Assert.Equal([moved], relisted.Value!);
-        Assert.Equal(PluginOutcome.Done, deleted.Outcome);
-        Assert.Empty(emptied.Value!);
+        Assert.Equal([moved], listed.Value!);
+    }
+
+    [Fact]
+    public async Task DeleteDnsRecord_removes_the_record()
+    {
+        await _panel.RegisterAsync("zone-work.com");
+        RegistrarDnsRecordRemovalContext context = new() { Connection = Panel.Connection, Domain = Zone, Record = Www };
+        await _panel.Registrar.AddDnsRecordAsync(new() { Connection = Panel.Connection, Domain = Zone, Record = Www }, default);
+
+        var deleted = await _panel.Registrar.DeleteDnsRecordAsync(context, default);
+        var again = await _panel.Registrar.DeleteDnsRecordAsync(context, default);
+        var listed = await _panel.Registrar.GetDnsRecordsAsync(Panel.Domain("zone-work.com"), default);
+
+        Assert.Equal((PluginOutcome.Done, PluginOutcome.AlreadyDone), (deleted.Outcome, again.Outcome));
+        Assert.Empty(listed.Value!);
     }
 
     [Fact]
@@ -283,22 +323,50 @@ public sealed class JobTests
     }
 
     [Fact]
-    public async Task Email_forwarding_is_switched_on_and_its_lines_kept()
+    public async Task SetEmailForwarding_switches_it_once()
     {
         await _panel.RegisterAsync("mail-forward.com");
-        var domain = new RegistrarDomain("mail-forward.com", "mail-forward.com");
-        RegistrarEmailForwardingRuleContext Rule(string source, string destination) =>
-            new() { Connection = Panel.Connection, Domain = domain, Rule = new(source, destination) };
 
-        Assert.Equal(PluginOutcome.Done, (await _panel.Registrar.SetEmailForwardingAsync(Panel.Flag("mail-forward.com", true), default)).Outcome);
-        Assert.Equal(PluginOutcome.AlreadyDone, (await _panel.Registrar.SetEmailForwardingAsync(Panel.Flag("mail-forward.com", true), default)).Outcome);
-        Assert.Equal(PluginOutcome.Done, (await _panel.Registrar.AddEmailForwardingRuleAsync(Rule("sales@mail-forward.com", "ada@example.org"), default)).Outcome);
-        Assert.Equal(PluginOutcome.AlreadyDone, (await _panel.Registrar.AddEmailForwardingRuleAsync(Rule("Sales", "ADA@example.org"), default)).Outcome);
-        Assert.Equal(PluginOutcome.Done, (await _panel.Registrar.UpdateEmailForwardingRuleAsync(Rule("sales", "bob@example.org"), default)).Outcome);
-        Assert.Equal(PluginOutcome.Refused, (await _panel.Registrar.AddEmailForwardingRuleAsync(Rule("sales", "ada@example.org"), default)).Outcome);
-        Assert.Equal(PluginOutcome.NotFound, (await _panel.Registrar.UpdateEmailForwardingRuleAsync(Rule("info", "bob@example.org"), default)).Outcome);
-        Assert.Equal(PluginOutcome.Done, (await _panel.Registrar.DeleteEmailForwardingRuleAsync(
-            new() { Connection = Panel.Connection, Domain = domain, Source = "sales" }, default)).Outcome);
-        Assert.Equal(PluginOutcome.Done, (await _panel.Registrar.AddEmailForwardingRuleAsync(Rule("sales", "ada@example.org"), default)).Outcome);
+        var on = await _panel.Registrar.SetEmailForwardingAsync(Panel.Flag("mail-forward.com", true), default);
+        var again = await _panel.Registrar.SetEmailForwardingAsync(Panel.Flag("mail-forward.com", true), default);
+
+        Assert.Equal((PluginOutcome.Done, PluginOutcome.AlreadyDone), (on.Outcome, again.Outcome));
+    }
+
+    [Fact]
+    public async Task AddEmailForwardingRule_adds_a_line_once()
+    {
+        await _panel.RegisterAsync("mail-forward.com");
+
+        Assert.Equal(PluginOutcome.Done, await ForwardAsync("sales@mail-forward.com", "ada@example.org"));
+        Assert.Equal(PluginOutcome.AlreadyDone, await ForwardAsync("Sales", "ADA@example.org"));
+        Assert.Equal(PluginOutcome.Refused, await ForwardAsync("sales", "bob@example.org"));
+    }
+
+    [Fact]
+    public async Task UpdateEmailForwardingRule_points_a_line_elsewhere()
+    {
+        await _panel.RegisterAsync("mail-forward.com");
+        await ForwardAsync("sales", "ada@example.org");
+
+        var updated = await _panel.Registrar.UpdateEmailForwardingRuleAsync(Rule("sales", "bob@example.org"), default);
+        var missing = await _panel.Registrar.UpdateEmailForwardingRuleAsync(Rule("info", "bob@example.org"), default);
+
+        Assert.Equal((PluginOutcome.Done, PluginOutcome.NotFound), (updated.Outcome, missing.Outcome));
+        Assert.Equal(PluginOutcome.AlreadyDone, await ForwardAsync("sales", "bob@example.org"));
+    }
+
+    [Fact]
+    public async Task DeleteEmailForwardingRule_removes_the_line()
+    {
+        await _panel.RegisterAsync("mail-forward.com");
+        await ForwardAsync("sales", "ada@example.org");
+        RegistrarEmailForwardingRemovalContext context = new() { Connection = Panel.Connection, Domain = Mail, Source = "sales" };
+
+        var deleted = await _panel.Registrar.DeleteEmailForwardingRuleAsync(context, default);
+        var again = await _panel.Registrar.DeleteEmailForwardingRuleAsync(context, default);
+
+        Assert.Equal((PluginOutcome.Done, PluginOutcome.AlreadyDone), (deleted.Outcome, again.Outcome));
+        Assert.Equal(PluginOutcome.Done, await ForwardAsync("sales", "bob@example.org"));
     }
 }

@@ -90,9 +90,7 @@ internal sealed class EnomTransferOperations
 
         var orders = await _transfers.GetOrdersAsync(target.Account, target.Name, ct);
         if (!orders.Succeeded(out var list, out var ordersKind))
-            return ordersKind == EnomFailureKind.DomainNotHeld
-                ? ValueResult<RegistrarOrder, RegistrarRefusalReason>.NotFound()
-                : EnomResults.Failure<RegistrarOrder>(ordersKind, RegistrarRefusalReason.TransferNotPossible);
+            return EnomResults.Failure<RegistrarOrder>(ordersKind, RegistrarRefusalReason.TransferNotPossible);
         if (list.Any(IsOpen))
             return Pending(target);
 
