@@ -280,13 +280,14 @@ public sealed class JobTests
     [Fact]
     public async Task ListDomains_pages_through_the_account()
     {
-        await _panel.RegisterAsync("first-name.com");
+        var first = await _panel.RegisterAsync("first-name.com");
         await _panel.RegisterAsync("second-name.net");
 
         var page = await _panel.Registrar.ListDomainsAsync(new() { Connection = Panel.Connection }, default);
         var badCursor = await _panel.Registrar.ListDomainsAsync(new() { Connection = Panel.Connection, Cursor = "0" }, default);
 
         Assert.Equal(["first-name.com", "second-name.net"], page.Value!.Domains.Select(domain => domain.Domain.Name));
+        Assert.Equal(first.ExpiresAt, page.Value.Domains[0].ExpiresAt);
         Assert.Null(page.Value.NextCursor);
         Assert.Equal(RegistrarRefusalReason.ValidationFailed, badCursor.Refusal);
     }
