@@ -10,16 +10,9 @@ public abstract class RegistrarProviderBase
 {
     private readonly IConfiguration _configuration;
 
-    protected RegistrarProviderBase(string pluginId, IConfiguration configuration, ILogger logger)
-    {
-        PluginIdentity = pluginId;
+    /// <summary>The panel keeps the plug-in's id and logger; this stand-in needs only the settings.</summary>
+    protected RegistrarProviderBase(string pluginId, IConfiguration configuration, ILogger logger) =>
         _configuration = configuration;
-        Logger = logger;
-    }
-
-    public string PluginIdentity { get; }
-
-    protected ILogger Logger { get; }
 
     /// <summary>The module setting saved under <paramref name="key"/>, or null when none is saved.</summary>
     protected string? GetConfig(string key) => _configuration[key];
