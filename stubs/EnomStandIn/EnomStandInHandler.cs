@@ -73,7 +73,7 @@ public sealed class EnomStandInHandler : HttpMessageHandler
         var body = request.Content is null ? "" : await request.Content.ReadAsStringAsync(ct);
         var form = new Form(body);
         var command = form["command"] ?? "";
-        var root = new XElement("interface-response", new XElement("Command", command.ToUpperInvariant()));
+        var root = new XElement("interface-response");
         lock (_gate)
         {
             try
@@ -85,9 +85,7 @@ public sealed class EnomStandInHandler : HttpMessageHandler
             }
             catch (Refusal refusal)
             {
-                root.Add(new XElement("ErrCount", 1),
-                    new XElement("errors", new XElement("Err1", refusal.Text)),
-                    new XElement("ResponseNumber", refusal.Number));
+                root.Add(new XElement("ErrCount", 1), new XElement("ResponseNumber", refusal.Number));
             }
         }
 
@@ -142,9 +140,7 @@ public sealed class EnomStandInHandler : HttpMessageHandler
         return
         [
             new XElement("Domains", new XElement("Domain",
-                new XElement("Name", name),
                 new XElement("RRPCode", taken ? 211 : 210),
-                new XElement("RRPText", taken ? "Domain not available" : "Domain available"),
                 new XElement("IsPremium", _premium.Contains(name) ? "True" : "False"),
                 new XElement("Properties",
                     new XElement("AllowWPPS", tld.AllowsPrivacy ? "True" : "False"),
@@ -159,7 +155,6 @@ public sealed class EnomStandInHandler : HttpMessageHandler
         return
         [
             new XElement("GetDomainInfo",
-                new XElement("domainname", held.Name),
                 new XElement("status",
                     new XElement("expiration", Date(held.ExpiresAt)),
                     new XElement("registrationstatus", "Registered"))),
@@ -284,8 +279,6 @@ public sealed class EnomStandInHandler : HttpMessageHandler
 
     private IEnumerable<object> GetBalance() =>
     [
-        new XElement("Balance", _balance.ToString("0.00", CultureInfo.InvariantCulture)),
-        new XElement("AvailableBalance", _balance.ToString("0.00", CultureInfo.InvariantCulture)),
         new XElement("DomainCount", _held.Count),
     ];
 
@@ -450,9 +443,7 @@ public sealed class EnomStandInHandler : HttpMessageHandler
 
         return orders.Select(order => new XElement("TransferOrder",
             new XElement("transferorderid", order.Id),
-            new XElement("orderdate", Date(order.Domain.ExpiresAt.AddYears(-1))),
-            new XElement("statusid", (int)order.Status),
-            new XElement("statusdesc", order.Status.ToString())));
+            new XElement("statusid", (int)order.Status)));
     }
 
     private IEnumerable<object> CancelTransfer(Form form)
@@ -595,7 +586,6 @@ public sealed class EnomStandInHandler : HttpMessageHandler
     private sealed class Refusal(int number, string text) : Exception(text)
     {
         public int Number { get; } = number;
-        public string Text { get; } = text;
     }
 
     /// <summary>The urlencoded form of one request; a name sent twice keeps its first value.</summary>
