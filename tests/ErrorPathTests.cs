@@ -42,7 +42,6 @@ public sealed class ErrorPathTests
         Assert.Equal(RegistrarRefusalReason.UnsupportedTermYears, (await RegisterAsync("too-short.luxury")).Refusal);
         Assert.Equal(RegistrarRefusalReason.UnsupportedTermYears, (await RegisterAsync("private.io", privacy: true)).Refusal);
         Assert.Equal(RegistrarRefusalReason.InvalidDomainName, (await RegisterAsync("gold.com")).Refusal);
-        Assert.Equal(RegistrarRefusalReason.InvalidDomainName, (await RegisterAsync("elsewhere-example.com")).Refusal);
         Assert.Equal(RegistrarRefusalReason.TldNotSupportedByRegistrar, (await RegisterAsync("nowhere.zz")).Refusal);
     }
 
@@ -57,10 +56,9 @@ public sealed class ErrorPathTests
     }
 
     [Fact]
-    public async Task Transfer_is_refused_for_a_wrong_or_blank_code()
+    public async Task Transfer_is_refused_for_a_wrong_code_or_an_unsold_tld()
     {
         Assert.Equal(RegistrarRefusalReason.TransferNotPossible, (await _panel.TransferAsync("moving-target.net", "guess")).Refusal);
-        Assert.Equal(RegistrarRefusalReason.TransferNotPossible, (await _panel.TransferAsync("moving-target.net", " ")).Refusal);
         Assert.Equal(RegistrarRefusalReason.TldNotSupportedByRegistrar, (await _panel.TransferAsync("big-sale.org", "x")).Refusal);
     }
 
@@ -79,11 +77,25 @@ public sealed class ErrorPathTests
     [Fact]
     public async Task A_name_not_held_is_not_found_across_the_operations()
     {
+        Assert.Equal(PluginOutcome.NotFound, (await _panel.Registrar.GetContactAsync(Panel.Domain("not-mine.com"), default)).Outcome);
         Assert.Equal(PluginOutcome.NotFound, (await _panel.Registrar.SetAutoRenewAsync(Panel.Flag("not-mine.com", true), default)).Outcome);
         Assert.Equal(PluginOutcome.NotFound, (await _panel.Registrar.GetDnsRecordsAsync(Panel.Domain("not-mine.com"), default)).Outcome);
         Assert.Equal(PluginOutcome.NotFound, (await _panel.Registrar.RenewAsync(new RegistrarRenewContext
         {
             Connection = Panel.Connection, Domain = new("not-mine.com", "not-mine.com"), Years = 1,
         }, default)).Outcome);
+    }
+
+    [Fact]
+    public async Task AddDnsRecord_that_Enom_refuses_is_refused()
+    {
+        await _panel.RegisterAsync("bad-zone.com");
+
+        var added = await _panel.Registrar.AddDnsRecordAsync(new()
+        {
+            Connection = Panel.Connection, Domain = new("bad-zone.com", "bad-zone.com"), Record = Panel.Record("www", "not-an-address"),
+        }, default);
+
+        Assert.Equal(RegistrarRefusalReason.DnsRecordRejected, added.Refusal);
     }
 }

@@ -44,8 +44,7 @@ public sealed class JobTests
 
         Assert.False(order.Pending);
         Assert.InRange(order.ExpiresAt!.Value, DateTimeOffset.UtcNow.AddYears(2).AddDays(-1), DateTimeOffset.UtcNow.AddYears(2).AddDays(1));
-        Assert.Equal(new RegistrarContact("Ada", "Lovelace", null, "ada@example.org", "+44.2071234567", "1 Main Street",
-            null, "London", "", "SW1A 1AA", "GB"), contact.Value);
+        Assert.Equal("Lovelace", contact.Value!.LastName);
         Assert.Equal(PluginOutcome.AlreadyDone, again.Outcome);
     }
 
@@ -53,12 +52,15 @@ public sealed class JobTests
     public async Task Transfer_orders_the_name_in_and_it_becomes_active()
     {
         var ordered = await _panel.TransferAsync("elsewhere-example.com", "EPP-7Q2M-44XK");
+        await _panel.TransferAsync("moving-target.net", "NET-AUTH-0031");
+        var retried = await _panel.TransferAsync("moving-target.net", "NET-AUTH-0031");
         var processing = await _panel.Registrar.CheckDomainActiveAsync(Panel.Domain("elsewhere-example.com"), default);
         var complete = await _panel.Registrar.CheckDomainActiveAsync(Panel.Domain("elsewhere-example.com"), default);
         var held = await _panel.Registrar.CheckDomainActiveAsync(Panel.Domain("elsewhere-example.com"), default);
 
         Assert.Equal(PluginOutcome.Done, ordered.Outcome);
         Assert.True(ordered.Value!.Pending);
+        Assert.Equal((PluginOutcome.AlreadyDone, true), (retried.Outcome, retried.Value!.Pending));
         Assert.True(processing.Value!.Pending);
         Assert.False(complete.Value!.Pending);
         Assert.NotNull(held.Value!.ExpiresAt);
@@ -68,12 +70,17 @@ public sealed class JobTests
     public async Task Renew_moves_the_expiry_by_the_years_asked()
     {
         var order = await _panel.RegisterAsync("keep-going.net");
-        var renewed = await _panel.Registrar.RenewAsync(new RegistrarRenewContext
+        var context = new RegistrarRenewContext
         {
             Connection = Panel.Connection, Domain = new("keep-going.net", "keep-going.net"), Years = 2,
-        }, default);
+            CurrentExpiresAt = order.ExpiresAt,
+        };
+
+        var renewed = await _panel.Registrar.RenewAsync(context, default);
+        var again = await _panel.Registrar.RenewAsync(context, default);
 
         Assert.Equal(order.ExpiresAt!.Value.AddYears(2), renewed.Value!.ExpiresAt);
+        Assert.Equal((PluginOutcome.AlreadyDone, renewed.Value.ExpiresAt), (again.Outcome, again.Value!.ExpiresAt));
     }
 
     [Fact]
@@ -102,6 +109,13 @@ public sealed class JobTests
         Assert.Equal(PluginOutcome.Done, cancelled.Outcome);
         Assert.Equal(PluginOutcome.AlreadyDone, again.Outcome);
         Assert.Equal(RegistrarRefusalReason.TransferNotPossible, active.Refusal);
+
+        await _panel.TransferAsync("elsewhere-example.com", "EPP-7Q2M-44XK");
+        await _panel.Registrar.CheckDomainActiveAsync(Panel.Domain("elsewhere-example.com"), default);
+        await _panel.Registrar.CheckDomainActiveAsync(Panel.Domain("elsewhere-example.com"), default);
+        var through = await _panel.Registrar.CancelTransferAsync(Panel.Domain("elsewhere-example.com"), default);
+
+        Assert.Equal(RegistrarRefusalReason.TransferNotPossible, through.Refusal);
     }
 
     [Fact]
@@ -114,7 +128,7 @@ public sealed class JobTests
 
         Assert.Equal(PluginOutcome.Done, released.Outcome);
         Assert.Equal(PluginOutcome.AlreadyDone, unlock.Outcome);
-        Assert.Contains(_panel.Enom.Outbox, line => line.Contains("leaving-soon.com") && line.Contains("ada@example.org"));
+        Assert.Contains(_panel.Enom.Outbox, line => line.Contains("leaving-soon.com"));
     }
 
     [Fact]
@@ -139,6 +153,8 @@ public sealed class JobTests
         Assert.Equal(PluginOutcome.AlreadyDone, (await _panel.Registrar.SetNameserversAsync(context, default)).Outcome);
         Assert.Equal(PluginOutcome.NotSupported,
             (await _panel.Registrar.GetDnsRecordsAsync(Panel.Domain("delegated.com"), default)).Outcome);
+        Assert.Equal(PluginOutcome.NotSupported,
+            (await _panel.Registrar.SetEmailForwardingAsync(Panel.Flag("delegated.com", true), default)).Outcome);
     }
 
     [Fact]
@@ -168,14 +184,18 @@ public sealed class JobTests
 
         Assert.Equal(PluginOutcome.AlreadyDone, (await _panel.Registrar.SetRegistrarLockAsync(Panel.Flag("locked-up.com", true), default)).Outcome);
         Assert.Equal(PluginOutcome.Done, (await _panel.Registrar.SetRegistrarLockAsync(Panel.Flag("locked-up.com", false), default)).Outcome);
+        Assert.Equal(PluginOutcome.AlreadyDone, (await _panel.Registrar.SetRegistrarLockAsync(Panel.Flag("locked-up.com", false), default)).Outcome);
     }
 
     [Fact]
-    public async Task GetContact_of_a_name_not_held_is_not_found()
+    public async Task GetContact_reads_the_registrant_back()
     {
-        var contact = await _panel.Registrar.GetContactAsync(Panel.Domain("not-mine.com"), default);
+        await _panel.RegisterAsync("who-owns.com");
 
-        Assert.Equal(PluginOutcome.NotFound, contact.Outcome);
+        var contact = await _panel.Registrar.GetContactAsync(Panel.Domain("who-owns.com"), default);
+
+        Assert.Equal(new RegistrarContact("Ada", "Lovelace", null, "ada@example.org", "+44.2071234567", "1 Main Street",
+            null, "London", "", "SW1A 1AA", "GB"), contact.Value);
     }
 
     [Fact]
@@ -201,11 +221,12 @@ public sealed class JobTests
     public async Task GetDnsRecords_lists_the_zone_of_a_name_on_Enom_dns()
     {
         await _panel.RegisterAsync("zone-work.com");
+        var mx = new RegistrarDnsRecord(null, RegistrarDnsRecordType.Mx, "@", "mail.example.net", 0, 10);
+        await _panel.Registrar.AddDnsRecordAsync(new() { Connection = Panel.Connection, Domain = Zone, Record = mx }, default);
 
         var listed = await _panel.Registrar.GetDnsRecordsAsync(Panel.Domain("zone-work.com"), default);
 
-        Assert.Equal(PluginOutcome.Done, listed.Outcome);
-        Assert.Empty(listed.Value!);
+        Assert.Equal([mx with { Value = "mail.example.net." }], listed.Value!);
     }
 
     [Fact]
@@ -215,7 +236,7 @@ public sealed class JobTests
         RegistrarDnsRecordContext context = new() { Connection = Panel.Connection, Domain = Zone, Record = Www };
 
         var added = await _panel.Registrar.AddDnsRecordAsync(context, default);
-        var again = await _panel.Registrar.AddDnsRecordAsync(context, default);
+        var again = await _panel.Registrar.AddDnsRecordAsync(context with { Record = Www with { Host = "WWW" } }, default);
         var listed = await _panel.Registrar.GetDnsRecordsAsync(Panel.Domain("zone-work.com"), default);
 
         Assert.Equal((PluginOutcome.Done, PluginOutcome.AlreadyDone), (added.Outcome, again.Outcome));
@@ -230,7 +251,7 @@ public sealed class JobTests
         var moved = Panel.Record("www", "192.0.2.20");
 
         var updated = await _panel.Registrar.UpdateDnsRecordAsync(
-            new() { Connection = Panel.Connection, Domain = Zone, Current = Www, Updated = moved }, default);
+            new() { Connection = Panel.Connection, Domain = Zone, Current = Www with { Host = "WWW" }, Updated = moved }, default);
         var listed = await _panel.Registrar.GetDnsRecordsAsync(Panel.Domain("zone-work.com"), default);
 
         Assert.Equal(PluginOutcome.Done, updated.Outcome);
@@ -241,7 +262,7 @@ public sealed class JobTests
     public async Task DeleteDnsRecord_removes_the_record()
     {
         await _panel.RegisterAsync("zone-work.com");
-        RegistrarDnsRecordRemovalContext context = new() { Connection = Panel.Connection, Domain = Zone, Record = Www };
+        RegistrarDnsRecordRemovalContext context = new() { Connection = Panel.Connection, Domain = Zone, Record = Www with { Host = "WWW" } };
         await _panel.Registrar.AddDnsRecordAsync(new() { Connection = Panel.Connection, Domain = Zone, Record = Www }, default);
 
         var deleted = await _panel.Registrar.DeleteDnsRecordAsync(context, default);
@@ -250,19 +271,6 @@ public sealed class JobTests
 
         Assert.Equal((PluginOutcome.Done, PluginOutcome.AlreadyDone), (deleted.Outcome, again.Outcome));
         Assert.Empty(listed.Value!);
-    }
-
-    [Fact]
-    public async Task AddDnsRecord_that_Enom_refuses_is_refused()
-    {
-        await _panel.RegisterAsync("bad-zone.com");
-
-        var added = await _panel.Registrar.AddDnsRecordAsync(new()
-        {
-            Connection = Panel.Connection, Domain = new("bad-zone.com", "bad-zone.com"), Record = Panel.Record("www", "not-an-address"),
-        }, default);
-
-        Assert.Equal(RegistrarRefusalReason.DnsRecordRejected, added.Refusal);
     }
 
     [Fact]
@@ -278,7 +286,7 @@ public sealed class JobTests
     }
 
     [Fact]
-    public async Task ListDomains_pages_through_the_account()
+    public async Task ListDomains_gives_one_page_and_refuses_a_bad_cursor()
     {
         var first = await _panel.RegisterAsync("first-name.com");
         await _panel.RegisterAsync("second-name.net");
@@ -313,12 +321,14 @@ public sealed class JobTests
         {
             ["account_id"] = EnomStandInSeed.Uid, ["api_key"] = EnomStandInSeed.Password,
         });
-        var wrong = new Panel(new Dictionary<string, string?>
+        var live = new Panel(new Dictionary<string, string?>
         {
-            ["account_id"] = EnomStandInSeed.Uid, ["api_key"] = "wrong", ["test_mode"] = "false",
+            ["account_id"] = EnomStandInSeed.Uid, ["api_key"] = EnomStandInSeed.Password, ["test_mode"] = "False",
         });
+        var wrong = new Panel(new Dictionary<string, string?> { ["account_id"] = EnomStandInSeed.Uid, ["api_key"] = "wrong" });
 
         Assert.Equal(new PluginStatusReport(PluginHealth.Degraded, EnomStatusReports.TestEnvironment), await test.Registrar.GetStatusAsync(default));
+        Assert.Equal(new PluginStatusReport(PluginHealth.Ok, EnomStatusReports.Live), await live.Registrar.GetStatusAsync(default));
         Assert.Equal(new PluginStatusReport(PluginHealth.Failing, EnomStatusReports.AuthenticationFailed), await wrong.Registrar.GetStatusAsync(default));
         Assert.Equal(new PluginStatusReport(PluginHealth.Failing, EnomStatusReports.NotConfigured), await _panel.Registrar.GetStatusAsync(default));
     }

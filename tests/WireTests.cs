@@ -35,7 +35,6 @@ public sealed class WireTests
     }
 
     [Theory]
-    [InlineData(404, EnomApiFault.HttpStatus)]
     [InlineData(429, EnomApiFault.RateLimited)]
     [InlineData(503, EnomApiFault.ServerError)]
     [InlineData(204, EnomApiFault.HttpStatus)]

@@ -114,10 +114,13 @@ internal sealed class EnomTransferOperations
         if (!orders.Succeeded(out var list, out var kind))
             return EnomResults.Failure(kind, RegistrarRefusalReason.TransferNotPossible);
 
-        // No open order is the caller's goal already met, as a DNS record already gone is.
+        // No open order is the caller's goal already met, as a DNS record already gone is, unless the last order
+        // completed: that transfer went through and can no longer be cancelled.
         var open = list.Where(IsOpen).ToList();
         if (open.Count == 0)
-            return OperationResult<RegistrarRefusalReason>.AlreadyDone();
+            return list.Count > 0 && list[^1].Status == EnomTransferStatus.Complete
+                ? OperationResult<RegistrarRefusalReason>.Refused(RegistrarRefusalReason.TransferNotPossible)
+                : OperationResult<RegistrarRefusalReason>.AlreadyDone();
 
         foreach (var order in open)
         {

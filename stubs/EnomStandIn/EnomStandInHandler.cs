@@ -43,7 +43,7 @@ public sealed class EnomStandInHandler : HttpMessageHandler
         "Country", "EmailAddress", "Phone",
     ];
 
-    private static readonly string[] HostTypes = ["A", "AAAA", "CNAME", "MX", "MXE", "TXT", "URL", "FRAME"];
+    private static readonly string[] HostTypes = ["A", "AAAA", "CNAME", "MX", "TXT"];
 
     private readonly object _gate = new();
     private readonly TextWriter _log;
@@ -185,7 +185,7 @@ public sealed class EnomStandInHandler : HttpMessageHandler
             throw Refuse(DomainRefused, "Premium names are not sold through this account");
         var years = Years(form, tld);
         var contacts = ReadContacts(form, "Registrant", "Tech", "Admin", "AuxBilling");
-        var attributes = ReadAttributes(form, tld);
+        CheckAttributes(form, tld);
         var nameservers = form["UseDNS"] == "default" ? [] : ReadNameservers(form);
         Charge(price * years);
 
@@ -194,7 +194,6 @@ public sealed class EnomStandInHandler : HttpMessageHandler
             AutoRenew = form["RenewName"] == "1",
             Locked = form["UnlockRegistrar"] != "1",
             Nameservers = nameservers,
-            Attributes = attributes,
         };
         if (tld.Queued)
         {
@@ -413,15 +412,12 @@ public sealed class EnomStandInHandler : HttpMessageHandler
         if (form["AuthInfo1"] != code)
             throw Refuse(WrongAuthCode, "The authorisation code is wrong");
         var contacts = ReadContacts(form, "Registrant", "Tech", "Admin", "AuxBilling");
-        var attributes = ReadAttributes(form, tld);
+        CheckAttributes(form, tld);
         Charge(price);
 
         var order = new TransferOrder(_nextOrderId++, name, price,
             new Held(name, DateTimeOffset.UtcNow.AddYears(1), contacts)
-            {
-                Locked = form["Lock"] == "1",
-                Attributes = attributes,
-            });
+            { Locked = form["Lock"] == "1" });
         _orders.Add(order);
         return [new XElement("transferorderid", order.Id)];
     }
@@ -517,25 +513,17 @@ public sealed class EnomStandInHandler : HttpMessageHandler
         return contacts;
     }
 
-    private static Dictionary<string, string> ReadAttributes(Form form, StandInTld tld)
+    private static void CheckAttributes(Form form, StandInTld tld)
     {
-        var attributes = new Dictionary<string, string>(StringComparer.Ordinal);
         foreach (var attribute in tld.Attributes)
         {
             var value = form[attribute.Name];
-            if (value is null)
-            {
-                if (attribute.Required)
-                    throw Refuse(MissingValue, $"{attribute.Name} is required for this TLD");
-                continue;
-            }
-
-            if (attribute.Options.Count > 0 && !attribute.Options.Contains(value, StringComparer.OrdinalIgnoreCase))
+            if (value is null && attribute.Required)
+                throw Refuse(MissingValue, $"{attribute.Name} is required for this TLD");
+            if (value is not null && attribute.Options.Count > 0
+                && !attribute.Options.Contains(value, StringComparer.OrdinalIgnoreCase))
                 throw Refuse(InvalidValue, $"{attribute.Name} does not take that value");
-            attributes[attribute.Name] = value;
         }
-
-        return attributes;
     }
 
     private static List<string> ReadNameservers(Form form)
@@ -556,12 +544,15 @@ public sealed class EnomStandInHandler : HttpMessageHandler
         "A" => IPAddress.TryParse(address, out var v4) && v4.AddressFamily == AddressFamily.InterNetwork
                                                       && address.Count(c => c == '.') == 3,
         "AAAA" => IPAddress.TryParse(address, out var v6) && v6.AddressFamily == AddressFamily.InterNetworkV6,
-        "CNAME" or "MX" or "MXE" => IsHostName(address.TrimEnd('.')),
+        "CNAME" or "MX" => IsLabels(address.TrimEnd('.')),
         _ => address.Length > 0,
     };
 
-    private static bool IsHostName(string name) =>
-        name.Length is > 0 and <= 253 && name.Contains('.')
+    private static bool IsHostName(string name) => name.Contains('.') && IsLabels(name);
+
+    /// <summary>One or more valid labels: a CNAME or MX target of one label stays relative to the zone.</summary>
+    private static bool IsLabels(string name) =>
+        name.Length is > 0 and <= 253
         && name.Split('.').All(label => label.Length is > 0 and <= 63
             && label.All(c => char.IsAsciiLetterOrDigit(c) || c == '-') && label[0] != '-' && label[^1] != '-');
 
@@ -618,7 +609,6 @@ public sealed class EnomStandInHandler : HttpMessageHandler
         public bool ForwardingEnabled { get; set; }
         /// <summary>Empty while the name is on the stand-in's own nameservers.</summary>
         public List<string> Nameservers { get; set; } = [];
-        public Dictionary<string, string> Attributes { get; set; } = [];
         public List<Host> Hosts { get; set; } = [];
         public List<(string Alias, string To)> Forwards { get; set; } = [];
     }
