@@ -213,7 +213,7 @@ public sealed class EnomStandInHandler : HttpMessageHandler
     private IEnumerable<object> Extend(Form form)
     {
         var held = HeldName(form);
-        var tld = Offered(held.Name[(held.Name.IndexOf('.') + 1)..]);
+        var tld = Offered(held.Tld);
         if (tld.Renew is not { } price)
             throw Refuse(TldNotOffered, "Renewal is not offered for this TLD");
         var years = Years(form, tld);
@@ -252,7 +252,7 @@ public sealed class EnomStandInHandler : HttpMessageHandler
     private IEnumerable<object> GetContacts(Form form)
     {
         var held = HeldName(form);
-        var privacyAllowed = Offered(held.Name[(held.Name.IndexOf('.') + 1)..]).AllowsPrivacy;
+        var privacyAllowed = Offered(held.Tld).AllowsPrivacy;
         return
         [
             new XElement("GetContacts",
@@ -286,7 +286,7 @@ public sealed class EnomStandInHandler : HttpMessageHandler
         var held = HeldName(form);
         if (form["Service"] != "WPPS")
             throw Refuse(InvalidValue, "Only WPPS can be bought here");
-        if (!Offered(held.Name[(held.Name.IndexOf('.') + 1)..]).AllowsPrivacy)
+        if (!Offered(held.Tld).AllowsPrivacy)
             throw Refuse(PolicyRefused, "WHOIS privacy is not allowed for this TLD");
         if (held.PrivacyExists)
             throw Refuse(AlreadyThere, "WHOIS privacy has already been bought for this name");
@@ -388,8 +388,8 @@ public sealed class EnomStandInHandler : HttpMessageHandler
         return
         [
             new XElement("domain-list", page.Select(held => new XElement("domain",
-                new XElement("sld", held.Name[..held.Name.IndexOf('.')]),
-                new XElement("tld", held.Name[(held.Name.IndexOf('.') + 1)..]),
+                new XElement("sld", held.Name[..^(held.Tld.Length + 1)]),
+                new XElement("tld", held.Tld),
                 new XElement("expiration-date", Date(held.ExpiresAt))))),
             new XElement("NextRecords", next),
         ];
@@ -600,6 +600,7 @@ public sealed class EnomStandInHandler : HttpMessageHandler
     private sealed class Held(string name, DateTimeOffset expiresAt, Dictionary<string, string> contacts)
     {
         public string Name { get; } = name;
+        public string Tld => Name[(Name.IndexOf('.') + 1)..];
         public DateTimeOffset ExpiresAt { get; set; } = expiresAt;
         public Dictionary<string, string> Contacts { get; } = contacts;
         public bool Locked { get; set; }
@@ -626,6 +627,7 @@ public sealed class EnomStandInHandler : HttpMessageHandler
     {
         public long Id { get; } = id;
         public string Name { get; } = name;
+        public string Tld => Name[(Name.IndexOf('.') + 1)..];
         public decimal Price { get; } = price;
         public Held Domain { get; } = domain;
         public TransferStatus Status { get; set; } = TransferStatus.Processing;

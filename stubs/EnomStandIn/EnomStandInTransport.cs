@@ -7,7 +7,5 @@ namespace EnomStandIn;
 /// state lives as long as the handler does.</summary>
 public sealed class EnomStandInTransport(EnomStandInHandler handler) : IPanelTransport
 {
-    public EnomStandInHandler Handler { get; } = handler;
-
-    public HttpClient CreateClient() => new(Handler, disposeHandler: false);
+    public HttpClient CreateClient() => new(handler, disposeHandler: false);
 }
