@@ -46,6 +46,19 @@ public sealed class JobTests
         Assert.InRange(order.ExpiresAt!.Value, DateTimeOffset.UtcNow.AddYears(2).AddDays(-1), DateTimeOffset.UtcNow.AddYears(2).AddDays(1));
         Assert.Equal("Lovelace", contact.Value!.LastName);
         Assert.Equal(PluginOutcome.AlreadyDone, again.Outcome);
+
+        var privately = new RegistrarRegisterContext
+        {
+            Connection = Panel.Connection, DomainName = "quiet-later.xyz", Contact = Panel.Contact, WhoisPrivacy = true,
+        };
+        var queued = await _panel.Registrar.RegisterAsync(privately, default);
+        await _panel.Registrar.RegisterAsync(privately, default);
+        var held = await _panel.Registrar.RegisterAsync(privately, default);
+        var privacy = await _panel.Registrar.SetWhoisPrivacyAsync(Panel.Flag("quiet-later.xyz", true), default);
+
+        Assert.True(queued.Value!.Pending);
+        Assert.Equal((PluginOutcome.AlreadyDone, false), (held.Outcome, held.Value!.Pending));
+        Assert.Equal(PluginOutcome.AlreadyDone, privacy.Outcome);
     }
 
     [Fact]

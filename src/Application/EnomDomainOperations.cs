@@ -55,10 +55,15 @@ internal sealed class EnomDomainOperations
 
         // This runs before any input is validated, so a repeated request for a name already held
         // or still processing returns AlreadyDone even if its nameservers or contacts would now be
-        // refused.
+        // refused. A held name first gets the privacy asked for, which an earlier attempt that
+        // failed or was still pending left unapplied.
         var earlier = await FindEarlierRegistrationAsync(account, name, ct);
         if (earlier is not null)
+        {
+            if (earlier.Value is { Pending: false })
+                await EnsurePrivacyAsync(new EnomTarget(account, name), context.WhoisPrivacy, ct);
             return earlier;
+        }
 
         // Every nameserver is parsed before the count is checked, so a malformed entry is reported
         // ahead of a list longer than 12.
@@ -105,7 +110,8 @@ internal sealed class EnomDomainOperations
             return EnomResults.Failure<RegistrarOrder>(failure, RegistrarRefusalReason.UnsupportedTermYears);
 
         // Privacy is applied only once the order has completed; a pending order returns without
-        // it. A privacy failure throws after the purchase has already gone through.
+        // it. A privacy failure throws after the purchase has already gone through, and a repeated
+        // request applies it.
         if (order.Status == EnomOrderStatus.Completed)
             await EnsurePrivacyAsync(new EnomTarget(account, name), context.WhoisPrivacy, ct);
 
