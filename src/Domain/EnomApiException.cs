@@ -7,7 +7,7 @@ internal sealed class EnomApiException(
     EnomApiFault fault,
     EnomCommand command,
     int? httpStatus = null,
-    IReadOnlyList<int>? ResponseNumbers = null,
+    IReadOnlyList<int>? responseNumbers = null,
     EnomFailureKind? failure = null)
     : Exception($"Enom {command} failed: {fault}.")
 {
@@ -17,7 +17,7 @@ internal sealed class EnomApiException(
 
     public int? HttpStatus { get; } = httpStatus;
 
-    public IReadOnlyList<int> ResponseNumbers { get; } = ResponseNumbers ?? [];
+    public IReadOnlyList<int> ResponseNumbers { get; } = responseNumbers ?? [];
 
     /// <summary>The kind of refusal, where one was named.</summary>
     public EnomFailureKind? Failure { get; } = failure;

@@ -148,6 +148,6 @@ internal sealed class EnomTransport
         _logger.LogWarning("Enom {Command} was refused in a way the plugin does not recognise, response numbers {ResponseNumbers}, registry code {RrpCode}.",
             command, string.Join(", ", envelope.ResponseNumbers), envelope.RrpCode);
         throw new EnomApiException(transient ? EnomApiFault.Transient : EnomApiFault.Unclassified, command,
-            ResponseNumbers: envelope.ResponseNumbers);
+            responseNumbers: envelope.ResponseNumbers);
     }
 }

@@ -45,27 +45,27 @@ internal static class EnomXmlParser
         if (root is null || !string.Equals(root.Name.LocalName, "interface-response", StringComparison.OrdinalIgnoreCase))
             throw new EnomApiException(EnomApiFault.Malformed, command);
 
-        var reader2 = new EnomReader(root, command);
-        var errorCount = reader2.RequiredNumber("ErrCount");
+        var response = new EnomReader(root, command);
+        var errorCount = response.RequiredNumber("ErrCount");
         // Done must read "true"; if it is missing or has any other value the answer is Incomplete,
         // even when ErrCount is zero.
-        if (!string.Equals(reader2.Text("Done"), "true", StringComparison.OrdinalIgnoreCase))
+        if (!string.Equals(response.Text("Done"), "true", StringComparison.OrdinalIgnoreCase))
             throw new EnomApiException(EnomApiFault.Incomplete, command);
 
         var numbers = new List<int>();
-        foreach (var text in reader2.AllTexts("ResponseNumber"))
+        foreach (var text in response.AllTexts("ResponseNumber"))
         {
             // One unparseable number stops the parse; the exception carries only the numbers read
             // before it.
             if (!EnomResponseNumber.TryParse(text, out var number))
-                throw new EnomApiException(EnomApiFault.Unclassified, command, ResponseNumbers: numbers);
+                throw new EnomApiException(EnomApiFault.Unclassified, command, responseNumbers: numbers);
             numbers.Add(number.Value);
         }
 
-        var rrpCode = reader2.Number("RRPCode");
+        var rrpCode = response.Number("RRPCode");
         // Values above int.MaxValue are clamped to it rather than overflowing the cast.
         return new EnomEnvelope(
-            reader2,
+            response,
             ErrorCount: (int)Math.Min(errorCount, int.MaxValue),
             ResponseNumbers: numbers,
             RrpCode: rrpCode is null ? null : (int)Math.Min(rrpCode.Value, int.MaxValue));
