@@ -74,7 +74,7 @@ internal sealed class EnomDomainOperations
                 return Refused(RegistrarRefusalReason.InvalidNameserver);
             nameservers.Add(ns.Full);
         }
-        if (nameservers.Count > 12)
+        if (nameservers.Count > EnomLimits.MaxNameservers)
             return Refused(RegistrarRefusalReason.InvalidNameserver);
 
         if (!EnomContactMapper.TryToEnom(context.Contact, out var registrant)
@@ -83,7 +83,7 @@ internal sealed class EnomDomainOperations
 
         // Local 1 to 10 year bound; the registry's own MinYears and MaxYears narrow it further
         // below.
-        if (context.Years is < 1 or > 10)
+        if (context.Years is < EnomLimits.MinYears or > EnomLimits.MaxYears)
             return Refused(RegistrarRefusalReason.UnsupportedTermYears);
 
         var check = await _domains.CheckAsync(account, name, ct);
@@ -124,7 +124,7 @@ internal sealed class EnomDomainOperations
     {
         if (!EnomTargets.TryResolve(context.Connection, context.Domain, out var target, out var fault))
             return EnomResults.Fault<RegistrarOrder>(fault);
-        if (context.Years is < 1 or > 10)
+        if (context.Years is < EnomLimits.MinYears or > EnomLimits.MaxYears)
             return Refused(RegistrarRefusalReason.UnsupportedTermYears);
 
         var info = await _domains.GetInfoAsync(target.Account, target.Name, ct);

@@ -15,7 +15,7 @@ internal static class EnomForwardingAddresses
         var local = cut < 0 ? trimmed : trimmed[..cut];
         if (cut >= 0 && !string.Equals(trimmed[(cut + 1)..], domain.Full, StringComparison.OrdinalIgnoreCase))
             return false;
-        if (local.Length is > 30 or 0 || local.Any(c => char.IsWhiteSpace(c) || c == AtSign))
+        if (local.Length is > EnomLimits.MaxForwardingAliasLength or 0 || local.Any(c => char.IsWhiteSpace(c) || c == AtSign))
             return false;
         alias = local.ToLowerInvariant();
         return true;

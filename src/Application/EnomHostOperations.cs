@@ -192,7 +192,7 @@ internal sealed class EnomHostOperations
     {
         // The limit is checked before the call. For example, 50 stored hosts plus one added makes
         // 51, which is refused as InvalidDnsRecord and nothing is sent.
-        if (records.Count > 50)
+        if (records.Count > EnomLimits.MaxHostRecords)
         {
             return OperationResult<RegistrarRefusalReason>.Refused(
                 RegistrarRefusalReason.InvalidDnsRecord);

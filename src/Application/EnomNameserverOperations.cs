@@ -50,7 +50,7 @@ internal sealed class EnomNameserverOperations
 
         // The count is checked after parsing. An empty list, or 13 or more names, is refused
         // before eNom is read.
-        if (wanted.Count is 0 or > 12)
+        if (wanted.Count is 0 or > EnomLimits.MaxNameservers)
         {
             return OperationResult<RegistrarRefusalReason>.Refused(
                 RegistrarRefusalReason.InvalidNameserver);

@@ -59,13 +59,13 @@ internal static class EnomFailures
     /// <summary>Classifies a raw numeric RRP code, for failures below the HTTP layer.</summary>
     public static EnomFailureKind? Classify(int rrpCode) => rrpCode switch
     {
-        530 => EnomFailureKind.NotAuthenticated,
-        531 => EnomFailureKind.AccessDenied,
-        546 => EnomFailureKind.InsufficientFunds,
-        540 or 554 => EnomFailureKind.DomainTaken,
-        536 or 544 or 548
-        or 551 or 552 or 553
-        or 555 => EnomFailureKind.PolicyViolation,
+        EnomRrpCodes.AuthenticationFailed => EnomFailureKind.NotAuthenticated,
+        EnomRrpCodes.AuthorizationFailed => EnomFailureKind.AccessDenied,
+        EnomRrpCodes.CreditLimitExceeded => EnomFailureKind.InsufficientFunds,
+        EnomRrpCodes.NotUnique or EnomRrpCodes.AlreadyRegistered => EnomFailureKind.DomainTaken,
+        EnomRrpCodes.AlreadyFlaggedForTransfer or EnomRrpCodes.EntityOnHold or EnomRrpCodes.NotUpForRenewal
+        or EnomRrpCodes.ParentStatusForbids or EnomRrpCodes.DomainStatusForbids or EnomRrpCodes.DomainPendingTransfer
+        or EnomRrpCodes.AlreadyRenewed => EnomFailureKind.PolicyViolation,
         _ => null,
     };
 
@@ -87,8 +87,8 @@ internal static class EnomFailures
     /// <summary>Whether a numeric RRP code is worth retrying.</summary>
     public static bool IsTransient(int rrpCode) => rrpCode switch
     {
-        420 or 421 or 520 or 521
-            or 549 or 880 => true,
+        EnomRrpCodes.ServerErrorClosing or EnomRrpCodes.ServerErrorRetry or EnomRrpCodes.SessionTimeout
+            or EnomRrpCodes.TooManySessions or EnomRrpCodes.CommandFailed or EnomRrpCodes.ProxyUnavailable => true,
         _ => false,
     };
 

@@ -45,8 +45,8 @@ internal sealed class EnomDomainClient : IEnomDomainApi
         // throws rather than guessing a status.
         EnomNameStatus status = domain.RequiredNumber("RRPCode") switch
         {
-            210 => isPremium ? EnomNameStatus.NotOffered : EnomNameStatus.Available,
-            211 => EnomNameStatus.Registered,
+            EnomRrpCodes.NameAvailable => isPremium ? EnomNameStatus.NotOffered : EnomNameStatus.Available,
+            EnomRrpCodes.NameNotAvailable => EnomNameStatus.Registered,
             _ => throw new EnomApiException(EnomApiFault.Malformed, EnomCommand.Check)
         };
 
@@ -56,8 +56,8 @@ internal sealed class EnomDomainClient : IEnomDomainApi
         return EnomAnswer<EnomAvailability>.Ok(new EnomAvailability(
             status,
             properties?.Flag("AllowWPPS") == true,
-            (properties?.Integer("MinRegYear")) ?? 1,
-            (properties?.Integer("MaxRegYear")) ?? 10));
+            (properties?.Integer("MinRegYear")) ?? EnomLimits.MinYears,
+            (properties?.Integer("MaxRegYear")) ?? EnomLimits.MaxYears));
     }
 
     /// <inheritdoc />
@@ -144,7 +144,7 @@ internal sealed class EnomDomainClient : IEnomDomainApi
 
         // A success envelope still needs RRP code 200 and a known order status, or the purchase is
         // treated as malformed.
-        if (envelope.RrpCode != 200 || !EnomWireNames.TryOrderStatus(envelope.Body.Text("OrderStatus"), out EnomOrderStatus status))
+        if (envelope.RrpCode != EnomRrpCodes.Success || !EnomWireNames.TryOrderStatus(envelope.Body.Text("OrderStatus"), out EnomOrderStatus status))
         {
             throw new EnomApiException(EnomApiFault.Malformed, EnomCommand.Purchase);
         }
@@ -168,7 +168,7 @@ internal sealed class EnomDomainClient : IEnomDomainApi
         }
 
         // Any code other than 200 throws, even when the envelope reports no failure.
-        if (envelope.RrpCode != 200)
+        if (envelope.RrpCode != EnomRrpCodes.Success)
         {
             throw new EnomApiException(EnomApiFault.Malformed, EnomCommand.Extend);
         }

@@ -1,4 +1,3 @@
-using System.Globalization;
 using Renrelia.Hostpanel.Plugins.Enom.Application.Interfaces;
 using Renrelia.Hostpanel.Plugins.Enom.Domain;
 using Renrelia.Hostpanel.Plugins.Enom.Domain.Enums;
@@ -20,7 +19,7 @@ internal sealed class EnomPortfolioClient : IEnomPortfolioApi
         var envelope = await _transport.SendAsync(
             account,
             EnomCommand.GetDomains,
-            new EnomQuery().Add("Start", start.ToString(CultureInfo.InvariantCulture)).Add("Display", 100.ToString(CultureInfo.InvariantCulture)),
+            new EnomQuery().Add("Start", start).Add("Display", EnomLimits.ListPageSize),
             ct);
         if (envelope.Failure is { } failure)
         {

@@ -1,6 +1,7 @@
 using Renrelia.Hostpanel.Plugins.Enom.Application.Interfaces;
 using Renrelia.Hostpanel.Plugins.Enom.Domain;
 using Renrelia.Hostpanel.Plugins.Enom.Domain.Enums;
+using Renrelia.Hostpanel.Plugins.Enom.Infrastructure.Configuration;
 
 namespace Renrelia.Hostpanel.Plugins.Enom.Infrastructure;
 
@@ -20,7 +21,7 @@ internal sealed class EnomServiceClient : IEnomServiceApi
     {
         var query = EnomQueries.For(name)
             .Add("Service", EnomWireNames.Service(EnomService.WhoisPrivacy))
-            .Add("NumYears", 1)
+            .Add("NumYears", EnomParameters.ServiceYears)
             .AddFlag("RenewName", true);
         // The reply body is not read, so success means only that the envelope carries no failure.
         return (await _transport.SendAsync(account, EnomCommand.PurchaseServices, query, ct)).Failure is { } failure
