@@ -162,7 +162,7 @@ internal sealed class EnomForwardingOperations
 
         // The alias is set here, since TryAlias succeeded. The destination is trimmed before
         // decide compares or stores it.
-        EnomRuleChange change = decide(forwarding.Rules, alias!, destination?.Trim() ?? string.Empty);
+        EnomRuleChange change = decide(forwarding.Rules, alias, destination?.Trim() ?? string.Empty);
 
         // Only Write calls Enom again, and it sends the whole list decide returned, not just the
         // changed line.
@@ -175,7 +175,7 @@ internal sealed class EnomForwardingOperations
             case EnomRuleChangeKind.Refuse:
                 return OperationResult<RegistrarRefusalReason>.Refused(RegistrarRefusalReason.RequestedOperationNotSupported);
             case EnomRuleChangeKind.Write:
-                return (await _forwarding.SetRulesAsync(target.Account, target.Name, change.Rules!, ct))
+                return (await _forwarding.SetRulesAsync(target.Account, target.Name, change.Rules, ct))
                     .Succeeded(out EnomFailureKind writeFailure)
                         ? OperationResult<RegistrarRefusalReason>.Done()
                         : EnomResults.Failure(writeFailure, RegistrarRefusalReason.RequestedOperationNotSupported);

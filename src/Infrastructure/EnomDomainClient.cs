@@ -34,7 +34,7 @@ internal sealed class EnomDomainClient : IEnomDomainApi
             return EnomAnswer<EnomAvailability>.Failed(failure);
         }
 
-        EnomReader domain = envelope.Body.RequiredSection("Domains", "Domain")!;
+        EnomReader domain = envelope.Body.RequiredSection("Domains", "Domain");
         // Any one of the three flags marks the name premium. A flag that is absent reads as null
         // and counts as not set.
         bool isPremium = domain.Flag("IsPremium") == true || domain.Flag("IsPlatinum") == true
@@ -56,8 +56,8 @@ internal sealed class EnomDomainClient : IEnomDomainApi
         return EnomAnswer<EnomAvailability>.Ok(new EnomAvailability(
             status,
             properties?.Flag("AllowWPPS") == true,
-            (properties?.Integer("MinRegYear")) ?? EnomLimits.MinYears,
-            (properties?.Integer("MaxRegYear")) ?? EnomLimits.MaxYears));
+            properties?.Integer("MinRegYear") ?? EnomLimits.MinYears,
+            properties?.Integer("MaxRegYear") ?? EnomLimits.MaxYears));
     }
 
     /// <inheritdoc />
@@ -72,7 +72,7 @@ internal sealed class EnomDomainClient : IEnomDomainApi
             return EnomAnswer<EnomDomainInfo>.Failed(failure);
         }
 
-        EnomReader status = envelope.Body.RequiredSection("GetDomainInfo", "status")!;
+        EnomReader status = envelope.Body.RequiredSection("GetDomainInfo", "status");
         // Only a case-insensitive "Registered" is accepted. Any other state throws, so an
         // expiration date is returned only for registered names.
         if (!string.Equals(status.RequiredText("registrationstatus"), "Registered", StringComparison.OrdinalIgnoreCase))
